@@ -50,7 +50,7 @@ namespace BepInEx.Configuration
         {
             var entry = new ConfigEntry<T> { File = this, Section = section, Key = key, Description = description, value = defaultValue };
             entries[section + "." + key] = entry;
-            if (!Load(entry))
+            if (!Load(entry, Read()))
             {
                 Save();
             }
@@ -59,16 +59,19 @@ namespace BepInEx.Configuration
 
         public void Reload()
         {
+            IniData data = Read();
             foreach (ConfigEntryBase entry in entries.Values)
             {
-                Load(entry);
+                Load(entry, data);
             }
         }
 
+        private IniData Read() => File.Exists(path) ? parser.ReadFile(path) : new IniData();
+
         // Gives the entry the value the file holds for it, if it holds one.
-        private bool Load(ConfigEntryBase entry)
+        private static bool Load(ConfigEntryBase entry, IniData data)
         {
-            string text = File.Exists(path) ? parser.ReadFile(path)[entry.Section][entry.Key] : null;
+            string text = data[entry.Section][entry.Key];
             if (text != null)
             {
                 entry.Text = text;
