@@ -184,7 +184,7 @@ namespace GUM
 
         public static void SelectedTab()
         {
-            var BepInExConfig = FindObjectOfType<SettingsHandler>().gameObject;
+            var settingsMenu = FindObjectOfType<SettingsHandler>().gameObject;
             GameObject[] allObjects = Resources.FindObjectsOfTypeAll<GameObject>();
 
             GameObject twitchPrefab = null;
@@ -201,9 +201,9 @@ namespace GUM
                 }
             }
 
-            var Content = BepInExConfig.transform.Find("Scroll View").Find("Viewport").Find("Content").gameObject;
-            Transform[] allChildren2 = Content.GetComponentsInChildren<Transform>();
-            foreach (Transform child in allChildren2)
+            var content = settingsMenu.transform.Find("Scroll View").Find("Viewport").Find("Content").gameObject;
+            Transform[] allChildren = content.GetComponentsInChildren<Transform>();
+            foreach (Transform child in allChildren)
             {
                 if (child.gameObject.name != "Content")
                 {
@@ -212,45 +212,45 @@ namespace GUM
 
             }
 
-            GameObject oBBTextBox = Instantiate(twitchPrefab);
-            DontDestroyOnLoad(oBBTextBox);
+            GameObject ammoRow = Instantiate(twitchPrefab);
+            DontDestroyOnLoad(ammoRow);
 
-            GameObject InputField = Instantiate(twitchPrefab);
-            DontDestroyOnLoad(InputField);
+            GameObject spreadRow = Instantiate(twitchPrefab);
+            DontDestroyOnLoad(spreadRow);
 
-            GameObject InputField2 = Instantiate(twitchPrefab);
-            DontDestroyOnLoad(InputField2);
+            GameObject recoilRow = Instantiate(twitchPrefab);
+            DontDestroyOnLoad(recoilRow);
 
             GameObject Button = Instantiate(openAuthButton);
             DontDestroyOnLoad(Button);
-            GameObject InputMagSize = Instantiate(twitchPrefab);
-            DontDestroyOnLoad(InputMagSize);
+            GameObject atkspeedRow = Instantiate(twitchPrefab);
+            DontDestroyOnLoad(atkspeedRow);
 
-            oBBTextBox.name = ("Ammo setting");
-            oBBTextBox.transform.GetChild(0).GetComponent<LocalizeText>().enabled = false;
-            oBBTextBox.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = "Ammo";
-            oBBTextBox.transform.SetParent(BepInExConfig.transform.GetChild(6).GetChild(0).GetChild(0));
+            ammoRow.name = "Ammo setting";
+            ammoRow.transform.GetChild(0).GetComponent<LocalizeText>().enabled = false;
+            ammoRow.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = "Ammo";
+            ammoRow.transform.SetParent(settingsMenu.transform.GetChild(6).GetChild(0).GetChild(0));
 
 
-            InputField.name = ("Spread setting");
-            InputField.transform.GetChild(0).GetComponent<LocalizeText>().enabled = false;
-            InputField.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = "Spread";
-            InputField.transform.SetParent(BepInExConfig.transform.GetChild(6).GetChild(0).GetChild(0));
+            spreadRow.name = "Spread setting";
+            spreadRow.transform.GetChild(0).GetComponent<LocalizeText>().enabled = false;
+            spreadRow.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = "Spread";
+            spreadRow.transform.SetParent(settingsMenu.transform.GetChild(6).GetChild(0).GetChild(0));
 
-            InputField2.name = ("Recoil setting");
-            InputField2.transform.GetChild(0).GetComponent<LocalizeText>().enabled = false;
-            InputField2.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = "Recoil";
-            InputField2.transform.SetParent(BepInExConfig.transform.GetChild(6).GetChild(0).GetChild(0));
+            recoilRow.name = "Recoil setting";
+            recoilRow.transform.GetChild(0).GetComponent<LocalizeText>().enabled = false;
+            recoilRow.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = "Recoil";
+            recoilRow.transform.SetParent(settingsMenu.transform.GetChild(6).GetChild(0).GetChild(0));
 
-            InputMagSize.name = ("atkspeed setting");
-            InputMagSize.transform.GetChild(0).GetComponent<LocalizeText>().enabled = false;
-            InputMagSize.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = "Attack Speed";
-            InputMagSize.transform.SetParent(BepInExConfig.transform.GetChild(6).GetChild(0).GetChild(0));
+            atkspeedRow.name = "atkspeed setting";
+            atkspeedRow.transform.GetChild(0).GetComponent<LocalizeText>().enabled = false;
+            atkspeedRow.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = "Attack Speed";
+            atkspeedRow.transform.SetParent(settingsMenu.transform.GetChild(6).GetChild(0).GetChild(0));
 
             Button.GetComponent<Button>().onClick = new Button.ButtonClickedEvent();
             Button.GetComponent<Button>().onClick.AddListener(instance.LoadValues);
 
-            Button.transform.SetParent(BepInExConfig.transform.GetChild(6).GetChild(0).GetChild(0));
+            Button.transform.SetParent(settingsMenu.transform.GetChild(6).GetChild(0).GetChild(0));
             Button.GetComponentInChildren<LocalizeText>().enabled = false;
             Button.GetComponentInChildren<TextMeshProUGUI>().text = "Set Values";
         }
